@@ -126,6 +126,10 @@ public enum ESaveDataKeyBool
 	Sfx
 };
 
+public enum ESaveDataKeyFloat
+{
+};
+
 public enum ESaveDataKeyInt
 {
 	BestScore,

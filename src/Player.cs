@@ -1139,6 +1139,7 @@ public class Player : NetworkBehaviour {
 		if(m_tPlayerSounds.Length > 0) {
 			foreach(TPlayerSound _tPlayerSound in m_tPlayerSounds) {
 				if(_tPlayerSound.m_iId == i_iSound) {
+					AudioHandler.Instance.PlayNoDelay(_tPlayerSound.m_tAudioClip.name);
 				}
 			}
 		}

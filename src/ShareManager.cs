@@ -96,5 +96,15 @@ public class ShareManager : MonoBehaviour {
   }
 
   private void NativeShareText(string i_sShareMessage) {
+#if !UNITY_EDITOR && UNITY_ANDROID
+    AndroidJavaClass tIntentClass = new AndroidJavaClass("android.content.Intent");
+    AndroidJavaObject tIntentObject = new AndroidJavaObject("android.content.Intent");
+    tIntentObject.Call<AndroidJavaObject>("setAction", tIntentClass.GetStatic<string>("ACTION_SEND"));
+    tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_TEXT"), i_sShareMessage);
+    tIntentObject.Call<AndroidJavaObject>("setType", "text/plain");
+    AndroidJavaClass tUnity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+    AndroidJavaObject tCurrentActivity = tUnity.GetStatic<AndroidJavaObject>("currentActivity");
+    tCurrentActivity.Call("startActivity", tIntentObject);
+#endif
   }
 }

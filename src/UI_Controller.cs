@@ -83,6 +83,14 @@ public class UI_Controller : MonoBehaviour
         }
     }
 
+    void OnApplicationPause(bool i_bPaused)
+    {
+        if (HasValidPauseManager())
+        {
+            m_tPauseManager.ApplicationPause(i_bPaused);
+        }
+    }
+
     public bool HasValidScreenManager()
     {
         return m_tScreenManager != null;
@@ -653,12 +661,18 @@ public class UI_Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// The score manager is checked, but nothing is done with the score.
+    /// A best score from elsewhere, such as the leaderboard, is kept only when higher than the saved
+    /// one.
     /// </summary>
     public void SetBestScore(int i_iScore)
     {
         if (HasValidScoreManager())
         {
+            if (i_iScore > SaveData.Instance.GetInt(ESaveDataKeyInt.BestScore))
+            {
+                SaveData.Instance.SetInt(ESaveDataKeyInt.BestScore, i_iScore);
+                m_tScoreManager.SetBestScoreText();
+            }
         }
     }
 

@@ -1,6 +1,3 @@
-using Daikon.AdExtension;
-using Daikon.AudioExtension;
-using Daikon.GameFramework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Daikon.AdExtension;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Daikon.AudioExtension;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -67,9 +67,8 @@ public class UI_TrialOfferManager : UI_BaseManager {
   }
 
   public bool PrepareTestDriveCharacters() {
-    // Candidates are picked only when no trial is running and the probability roll fails; a
-    // running trial or a passed roll returns false.
-    if ((IsTrialOn() || ProcessTrialProbability()) == false) {
+    // Candidates are picked only when no trial is running and the probability roll passes.
+    if (IsTrialOn() == false && ProcessTrialProbability()) {
       // Cleanup from TrialOfferScreen
       for (int i = m_tAllHorseProperties.Count - 1; i >= 0; i--) {
         UI_HorseProperties tHorseProperties = m_tAllHorseProperties[i];

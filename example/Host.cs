@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Unity's part at run time: the frame loop at 60 frames a second and the typed input (touches,
+/// button presses, mouse drags, going to the background).
+/// </summary>
+public static class Host
+{
+    /// <summary>Runs the given seconds of frames.</summary>
+    public static void Wait(float i_fSeconds)
+    {
+        int iFrames = Mathf.CeilToInt(i_fSeconds / Engine.FrameTime - 0.001f);
+        for (int i = 0; i < iFrames; i++) Engine.Frame();
+    }
+
+    static Vector2 TouchPoint(bool i_bRight)
+    {
+        return new Vector2((i_bRight ? 0.75f : 0.25f) * Screen.width, 0.5f * Screen.height);
+    }
+
+    static void Touch(Vector2 i_vPosition, TouchPhase i_ePhase)
+    {
+        Input.SetTouches(new Touch { fingerId = 0, position = i_vPosition, phase = i_ePhase });
+        Engine.Frame();
+    }
+
+    /// <summary>A touch on one half of the screen: Began in one frame, Ended in the next.</summary>
+    public static void Tap(bool i_bRight)
+    {
+        Touch(TouchPoint(i_bRight), TouchPhase.Began);
+        Touch(TouchPoint(i_bRight), TouchPhase.Ended);
+    }
+
+    /// <summary>
+    /// A touch that presses the active button of that name: its onClick runs, through the scene's
+    /// input module, in the frame the touch ends. Returns false when no such button is shown.
+    /// </summary>
+    public static bool Click(string i_sName, bool i_bRight = true)
+    {
+        Button tButton = FindButton(i_sName);
+        if (tButton == null) return false;
+        Touch(TouchPoint(i_bRight), TouchPhase.Began);
+        InputModule.Pressed = tButton;
+        Touch(TouchPoint(i_bRight), TouchPhase.Ended);
+        return true;
+    }
+
+    public static Button FindButton(string i_sName)
+    {
+        foreach (Button tButton in AllActive<Button>())
+        {
+            if (tButton.name == i_sName && tButton.enabled) return tButton;
+        }
+        return null;
+    }
+
+    /// <summary>A mouse drag of the given pixels across the middle of the screen, over a few frames.</summary>
+    public static void Drag(float i_fPixels)
+    {
+        Vector2 vStart = new Vector2(0.5f * Screen.width, 0.5f * Screen.height);
+        for (int i = 0; i <= 5; i++)
+        {
+            Input.SetMouse(i < 5, vStart + new Vector2(i_fPixels * Math.Min(i, 4) / 4f, 0f));
+            Engine.Frame();
+        }
+    }
+
+    public static void Pause() { Engine.Broadcast("OnApplicationPause", true); }
+
+    public static void Resume() { Engine.Broadcast("OnApplicationPause", false); }
+
+    public static void Quit()
+    {
+        Engine.Broadcast("OnApplicationQuit");
+        PlayerPrefs.Save();
+    }
+
+    public static IEnumerable<T> AllActive<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>(); }
+
+    /// <summary>
+    /// What the screen shows: the active screens, each active text, the local player's x, state and
+    /// score, the camera's x and the coin total.
+    /// </summary>
+    public static string Show()
+    {
+        List<string> tLines = new List<string>();
+        tLines.Add("screens: " + string.Join(", ", AllActive<UI_ActivateBaseScreen>().Select(s => s.name)));
+        tLines.Add("buttons: " + string.Join(", ", AllActive<Button>().Where(b => b.enabled).Select(b => b.name)));
+        foreach (Text tText in AllActive<Text>())
+        {
+            if (tText.enabled) tLines.Add(string.Format("text {0}: {1}", tText.name, tText.text.Replace("\n", " ")));
+        }
+        Player tPlayer = AllActive<Player>().FirstOrDefault(p => p.isLocalPlayer);
+        if (tPlayer != null)
+        {
+            tLines.Add(string.Format("player {0}: x={1:0.00} state={2} score={3}", tPlayer.name, tPlayer.transform.position.x,
+                Private(tPlayer, "m_ePlayerState"), Private(tPlayer, "m_iScore")));
+        }
+        Camera tCamera = Camera.main;
+        if (tCamera != null) tLines.Add(string.Format("camera: x={0:0.00}", tCamera.transform.position.x));
+        tLines.Add("coins: " + PlayerPrefs.GetInt("Coins"));
+        return string.Join("\n", tLines);
+    }
+
+    /// <summary>A private field, as Unity's inspector shows it in debug mode.</summary>
+    static object Private(object i_tObject, string i_sField)
+    {
+        return i_tObject.GetType().GetField(i_sField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(i_tObject);
+    }
+}
+
+/// <summary>
+/// The scene's input module: it runs first each frame and presses the button a touch ended on, as
+/// Unity's event system does before the scripts update.
+/// </summary>
+public class InputModule : MonoBehaviour
+{
+    public static Button Pressed;
+
+    void Update()
+    {
+        Button tButton = Pressed;
+        Pressed = null;
+        if (tButton != null && tButton.gameObject.activeInHierarchy) tButton.onClick.Invoke();
+    }
+}
