@@ -102,7 +102,14 @@ public static class Host
                 Private(tPlayer, "m_ePlayerState"), Private(tPlayer, "m_iScore")));
         }
         Camera tCamera = Camera.main;
-        if (tCamera != null) tLines.Add(string.Format("camera: x={0:0.00}", tCamera.transform.position.x));
+        if (tCamera != null)
+        {
+            tLines.Add(string.Format("camera: x={0:0.00}", tCamera.transform.position.x));
+            float fLeft = tCamera.ScreenToWorldPoint(Vector3.zero).x, fRight = tCamera.ScreenToWorldPoint(new Vector3(Screen.width, 0f, 0f)).x;
+            tLines.Add("track: " + string.Join(", ", AllActive<BoxCollider2D>()
+                .Where(c => c.gameObject.layer >= GameScene.WaterLayer && c.bounds.center.x >= fLeft && c.bounds.center.x <= fRight)
+                .OrderBy(c => c.bounds.center.x).Select(c => string.Format("{0}@{1:0.#}", c.name.Replace("Obstacle", ""), c.bounds.center.x))));
+        }
         tLines.Add("coins: " + PlayerPrefs.GetInt("Coins"));
         return string.Join("\n", tLines);
     }
