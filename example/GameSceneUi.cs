@@ -74,7 +74,7 @@ public static partial class GameScene
             Clip("Hide", 0.3f, false, (0.3f, "SetInactive", 0)));
         UI_DailyRewardManager tDaily = Add<UI_DailyRewardManager>(tTitle.gameObject);
         UI_TutorialManager tTutorial = null;
-        AddButton(tTitle.transform, "Start", () => Switch(EScreenType.CoreGame), () => tTutorial.CheckTutorial(), tUi.StartGame);
+        AddButton(tTitle.transform, "Start", () => Switch(EScreenType.CoreGame), tUi.ResetStuff, tUi.StartGame);
         UI_CharacterStoreManager tStore = null;
         AddButton(tTitle.transform, "Store", () => Switch(EScreenType.CharacterStore), () => tStore.HidePlayers());
         AddButton(tTitle.transform, "Options", () => Switch(EScreenType.Options));
@@ -136,8 +136,9 @@ public static partial class GameScene
 
         // Coin counter
         UI_ActivateBaseScreen tCoins = AddScreen(tCanvas, "CoinScreen");
-        RectTransform tCoinIcon = Add<Image>(tCoins.transform, "CoinIcon").GetComponent<RectTransform>();
+        // The counter comes first and is drawn over the icon while the icon is shown.
         Text tCounter = AddText(tCoins.transform, "Coins");
+        RectTransform tCoinIcon = Add<Image>(tCoins.transform, "CoinIcon").GetComponent<RectTransform>();
         Add<UI_ForceToDrawAfter>(tCoinIcon.gameObject, t => { t.m_tTargetRectTransform = tCounter.GetComponent<RectTransform>(); t.m_bAutomatic = true; });
         Transform tHomingCoin = Prefab("HomingCoin", true);
         Add<Image>(tHomingCoin.gameObject);
@@ -199,11 +200,13 @@ public static partial class GameScene
         DebugOnly(AddButton(tOptionsRoot, "DebugCoins", tOptions.DebugCoins));
         AddButton(tOptionsRoot, "OptionsBack", () => Switch(EScreenType.TapToStart));
 
-        // The race
+        // The race: its screen checks the tutorial as it shows, after the start's first move
         UI_ActivateBaseScreen tGame = AddScreen(tCanvas, "GameScreen");
+        tGame.m_tAnimator = AddAnimator(tGame.gameObject, Clip("Idle", 0.1f, false), Clip("Show", 0.1f, false, (0f, "CheckTutorial", 0)), Clip("Hide", 0.1f, false));
         tTutorial = Add<UI_TutorialManager>(tGame.gameObject, t => t.m_tTutorialObjects = new[] { "TutorialTrot", "TutorialJump" }
             .Select(s => Add<UI_TutorialObject>(tGame.transform, s, o =>
             {
+                Add<Text>(o.gameObject, x => x.text = s == "TutorialTrot" ? "Tap left to trot" : "Tap right to jump");
                 o.m_tAnimator = AddAnimator(o.gameObject, Clip("Pulse", 1f, true));
                 o.m_sStateName = "Pulse";
                 o.m_fTime = 0f;
@@ -214,7 +217,7 @@ public static partial class GameScene
         UI_ActivateBaseScreen tGameOver = AddScreen(tCanvas, "GameOverScreen");
         tGameOver.m_tAnimator = AddAnimator(tGameOver.gameObject, Clip("Idle", 0.1f, false), Clip("Show", 0.25f, false), Clip("Hide", 0.25f, false));
         Transform tOver = tGameOver.transform;
-        AddButton(tOver, "Retry", () => tUi.ShowInterstitialAd(false), () => Switch(EScreenType.CoreGame), () => tTutorial.CheckTutorial(), tUi.StartGame);
+        AddButton(tOver, "Retry", () => tUi.ShowInterstitialAd(false), () => Switch(EScreenType.CoreGame), tUi.ResetStuff, tUi.StartGame);
         AddButton(tOver, "Home", () => tUi.ShowInterstitialAd(false), tUi.AskToRegisterStuff, () => RateManager.Instance.AskToRate(false), () => Switch(EScreenType.TapToStart));
         AddButton(tOver, "Share", tUi.ShareImageAndText);
         AddButton(tOver, "ShareText", tUi.ShareText);
@@ -250,7 +253,7 @@ public static partial class GameScene
             return tElement;
         }).ToList();
         AddButton(tOffer.transform, "BuyOffer", tTrial.BuyOffer);
-        AddButton(tOffer.transform, "OfferClose", () => Switch(EScreenType.TapToStart));
+        AddButton(tOffer.transform, "OfferClose", () => tUi.CheckEndOffer(true), () => Switch(EScreenType.TapToStart));
         tUi.m_tTrialOfferManager = tTrial;
 
         // Overlays
@@ -270,6 +273,10 @@ public static partial class GameScene
         tBlocker.SetActive(false);
         tAdverts.m_tBlockerCanvas = tBlocker;
         tAdverts.m_tNoAdsButtons = new[] { tNoAds.gameObject, tOverNoAds.gameObject };
+        // The studio's banner takes the ad banner's place while it is away; the space the ad banner
+        // keeps is printed.
+        tAdverts.m_tBannerAdShowingEvent.AddListener(f => { System.Console.WriteLine("[scene] banner space " + f); tUi.HideGetMoreGamesBanner(); });
+        tAdverts.m_tBannerAdHiddenEvent.AddListener(f => { System.Console.WriteLine("[scene] banner space 0"); tUi.ShowGetMoreGamesBanner(); });
 
         tUi.m_tParticles = Add<UI_Particles>(tCanvas, "UiParticles");
         Add<ParticleSystem>(tUi.m_tParticles.gameObject);
@@ -301,7 +308,7 @@ public static partial class GameScene
         return new UI_OptionsManager.TOption
         {
             m_tButton = i_tButton,
-            m_tImage = Add<Image>(i_tButton.transform, "Icon"),
+            m_tImage = Add<Image>(i_tButton.transform, i_tButton.name + "Icon"),
             m_sEnabledText = i_sEnabled,
             m_sDisabledText = i_sDisabled,
             m_bBackground = true,

@@ -67,7 +67,7 @@ public static partial class GameScene
             t.m_vMaxSpeed = new Vector3(1.5f, 0f, 0f);
         });
         // The sky keeps up with the camera.
-        Add<SpriteRenderer>(null, "SkyBackdrop").gameObject.AddComponent<FollowTransform>().m_tFollowTransform = tObject.transform;
+        Add<FollowTransform>(Add<SpriteRenderer>(null, "SkyBackdrop").gameObject, t => { t.m_tFollowTransform = tObject.transform; t.m_bPositionX = true; });
     }
 
     static Transform Piece(string i_sName, bool i_bNetworked)
@@ -192,6 +192,9 @@ public static partial class GameScene
             t.m_fPositionMaxSpeed = 20f;
             t.m_iPositionMaxDelay = 4;
             t.m_bLerpPosition = true;
+            t.m_bSyncRotation = t.m_bSyncScale = true;
+            t.m_fRotationSendThreshold = 1f;
+            t.m_fScaleSendThreshold = 0.01f;
         });
 
         AnimationClip tMove = Clip("Move", 0.6f, false, (0.3f, "PlaySound", 1), (0.3f, "PlayParticle", 1));
@@ -254,7 +257,7 @@ public static partial class GameScene
         Transform tCard = Prefab("Card" + i_tHorse.Name, true);
         ((RectTransform)tCard).sizeDelta = new Vector2(300f, 400f);
         UnityEngine.UI.Image tBackground = Add<UnityEngine.UI.Image>(tCard.gameObject);
-        UI_HorseElement tElement = HorseElement(tCard, "Picture", 250f);
+        UI_HorseElement tElement = Add<UI_HorseElement>(tCard.gameObject); // on the card itself, where a purchase looks for it
         return Add<UI_HorseProperties>(tCard.gameObject, t =>
         {
             t.m_eProductType = UnityEngine.Purchasing.ProductType.NonConsumable;
@@ -266,7 +269,6 @@ public static partial class GameScene
             t.m_sName = i_tHorse.Name;
             t.m_sDescription = i_tHorse.StoreBonus > 0 ? "Comes with {0} bonus coins!" : "A steady trotter.";
             t.m_fGatchaProbability = i_tHorse.Unlocked || i_tHorse.StoreBonus > 0 ? 0f : 1f;
-            t.m_sCashCost = i_tHorse.Cash;
             t.m_iCoinCost = i_tHorse.Coins;
             t.m_iStoreBonus = i_tHorse.StoreBonus;
             t.m_iOfferBonus = i_tHorse.OfferBonus;

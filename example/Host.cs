@@ -74,6 +74,9 @@ public static class Host
 
     public static void Resume() { Engine.Broadcast("OnApplicationPause", false); }
 
+    /// <summary>The device turns or its window is resized.</summary>
+    public static void Resize(int i_iWidth, int i_iHeight) { Screen.SetResolution(i_iWidth, i_iHeight, Screen.dpi); }
+
     public static void Quit()
     {
         Engine.Broadcast("OnApplicationQuit");
@@ -84,7 +87,9 @@ public static class Host
 
     /// <summary>
     /// What the screen shows: the active screens, each active text, the local player's x, state and
-    /// score, the camera's x and the coin total.
+    /// score, material and its synced transform, the camera's x, the store's cards (x, colour), the
+    /// horse each shown picture holds, the theme (front crowd colour, cloud scale and height,
+    /// particle materials), the crowd's reaction and the coin total.
     /// </summary>
     public static string Show()
     {
@@ -98,8 +103,10 @@ public static class Host
         Player tPlayer = AllActive<Player>().FirstOrDefault(p => p.isLocalPlayer);
         if (tPlayer != null)
         {
-            tLines.Add(string.Format("player {0}: x={1:0.00} state={2} score={3}", tPlayer.name, tPlayer.transform.position.x,
-                Private(tPlayer, "m_ePlayerState"), Private(tPlayer, "m_iScore")));
+            tLines.Add(string.Format("player {0}: x={1:0.00} state={2} score={3} material={4}", tPlayer.name, tPlayer.transform.position.x,
+                Private(tPlayer, "m_ePlayerState"), Private(tPlayer, "m_iScore"), tPlayer.m_tHorseRenderer.sharedMaterial?.name));
+            NetworkSyncTransform tSync = tPlayer.GetComponent<NetworkSyncTransform>();
+            tLines.Add(string.Format("synced: position={0} rotation={1:0.#} scale={2}", Private(tSync, "m_vPosition"), Private(tSync, "m_fRotation"), Private(tSync, "m_vScale")));
         }
         Camera tCamera = Camera.main;
         if (tCamera != null)
@@ -110,8 +117,48 @@ public static class Host
                 .Where(c => c.gameObject.layer >= GameScene.WaterLayer && c.bounds.center.x >= fLeft && c.bounds.center.x <= fRight)
                 .OrderBy(c => c.bounds.center.x).Select(c => string.Format("{0}@{1:0.#}", c.name.Replace("Obstacle", ""), c.bounds.center.x))));
         }
+        List<UI_HorseProperties> tCards = AllActive<UI_HorseProperties>().OrderBy(h => ((RectTransform)h.transform).anchoredPosition.x).ToList();
+        if (tCards.Count > 0)
+        {
+            tLines.Add("cards: " + string.Join(", ", tCards.Select(h => string.Format("{0}@{1:0} colour {2:0.0}",
+                h.m_sName, ((RectTransform)h.transform).anchoredPosition.x, h.m_tImages[0].color.r))));
+        }
+        string sPictures = string.Join(", ", AllActive<UI_HorseElement>().Where(e => e.HorseProperties != null).Select(e => e.name + " " + e.HorseProperties.m_sName));
+        if (sPictures.Length > 0) tLines.Add("pictures: " + sPictures);
+        CrowdPiece tCrowd = AllActive<CrowdPiece>().FirstOrDefault(c => c.m_eCrowdType == ECrowdType.Front);
+        CloudObject tCloud = AllActive<CloudObject>().FirstOrDefault();
+        if (tCrowd != null && tCloud != null)
+        {
+            tLines.Add(string.Format("theme: crowd front {0}, cloud scale {1:0.00} y={2:0.00}, particles {3}", tCrowd.m_tRenderer.color,
+                tCloud.m_tTexturesTransform.localScale.x, tCloud.transform.position.y, string.Join(" ", AllActive<ParticleSystemRenderer>()
+                .Where(r => r.sharedMaterial != null).Select(r => r.sharedMaterial.name).Distinct().OrderBy(n => n))));
+        }
+        Animator tCrowdAnimator = AllActive<CrowdPiece>().Select(c => c.m_tAnimator).FirstOrDefault();
+        if (tCrowdAnimator != null) tLines.Add("crowd: " + (new[] { "Neigh", "Yay" }.FirstOrDefault(tCrowdAnimator.GetBool) ?? "Idle"));
         tLines.Add("coins: " + PlayerPrefs.GetInt("Coins"));
         return string.Join("\n", tLines);
+    }
+
+    /// <summary>
+    /// What the inspector shows of each active object of that name: world x, y and z rotation, place
+    /// among its siblings, and the camera's size, the material, the animator's speed and time, the
+    /// particles emitted, the image's sprite, the text's alpha when it has them.
+    /// </summary>
+    public static string Inspect(string i_sName)
+    {
+        List<string> tLines = new List<string>();
+        foreach (Transform t in AllActive<Transform>().Where(t => t.name == i_sName))
+        {
+            string s = string.Format("{0}: x={1:0.00} y={2:0.00} rotation={3:0.#} sibling={4}", t.name, t.position.x, t.position.y, t.eulerAngles.z, t.GetSiblingIndex());
+            if (t.GetComponent<Camera>() is Camera c) s += string.Format(" size={0:0.00}", c.orthographicSize);
+            if (t.GetComponent<Renderer>() is Renderer r && r.sharedMaterial != null) s += " material=" + r.sharedMaterial.name;
+            if (t.GetComponent<Animator>() is Animator a) s += string.Format(" speed={0:0.00} time={1:0.00}", a.speed, a.GetCurrentAnimatorStateInfo(0).normalizedTime);
+            if (t.GetComponent<ParticleSystem>() is ParticleSystem p) s += " emitted=" + p.particleCount;
+            if (t.GetComponent<Image>() is Image i && i.sprite != null) s += " sprite=" + i.sprite.name;
+            if (t.GetComponent<Text>() is Text x) s += string.Format(" alpha={0:0.00}", x.color.a);
+            tLines.Add(s);
+        }
+        return tLines.Count > 0 ? string.Join("\n", tLines) : "no object " + i_sName + " is active";
     }
 
     /// <summary>A private field, as Unity's inspector shows it in debug mode.</summary>

@@ -18,6 +18,7 @@ public static class Program
             {
                 case "--data": tOptions.DataFolder = i_sArgs[++i]; break;
                 case "--debug-build": tOptions.DebugBuild = true; break;
+                case "--lobby": tOptions.Lobby = true; break;
                 case "--seed": tOptions.Seed = int.Parse(i_sArgs[++i]); break;
                 case "--settings-url": tOptions.SettingsUrl = i_sArgs[++i]; break;
                 case "--screen":
@@ -26,7 +27,7 @@ public static class Program
                     tOptions.Height = int.Parse(sSize[1]);
                     break;
                 default:
-                    Console.Error.WriteLine("usage: Example [--data DIR] [--debug-build] [--screen WxH] [--seed N] [--settings-url URL]");
+                    Console.Error.WriteLine("usage: Example [--data DIR] [--debug-build] [--screen WxH] [--seed N] [--settings-url URL] [--lobby]");
                     return 2;
             }
         }
@@ -50,10 +51,12 @@ public static class Program
                 case "pause": Host.Pause(); break;
                 case "resume": Host.Resume(); break;
                 case "show": Console.WriteLine(Host.Show()); break;
+                case "inspect": Console.WriteLine(Host.Inspect(string.Join(" ", sWords, 1, sWords.Length - 1))); break;
+                case "screen": Host.Resize(int.Parse(sWords[1].Split('x')[0]), int.Parse(sWords[1].Split('x')[1])); break;
                 case "quit":
                     Host.Quit();
                     return 0;
-                default: Console.WriteLine("commands: wait S, tap left|right, click NAME [left|right], drag DX, pause, resume, show, quit"); break;
+                default: Console.WriteLine("commands: wait S, tap left|right, click NAME [left|right], drag DX, pause, resume, screen WxH, show, inspect NAME, quit"); break;
             }
         }
         Host.Quit();

@@ -70,6 +70,9 @@ public class UI_Controller : MonoBehaviour
             ShowInterstitialAd(true);
 
         PrepareLeaderboardsToUse();
+
+        // A registration kept from an earlier run, so the notifications toggle can undo it.
+        PushNotificationManager.Instance.SetRegistered(SaveData.Instance.GetBool(ESaveDataKeyBool.Notifications));
     }
     /// <summary>
     /// Clears per-frame state on every base screen after all Update calls, so each frame starts

@@ -252,7 +252,7 @@ public class UI_DailyRewardManager : UI_BaseManager
             if (hp.m_fGatchaProbability >= initial)
             {
                 m_tSelectedHorseProperties = hp;
-                if (!hp.m_bUnlocked)
+                if (!SaveData.Instance.IsUnlocked(hp.m_sPrefabName))
                 {
                     return true;
                 }

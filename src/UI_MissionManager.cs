@@ -581,6 +581,7 @@ public class UI_MissionManager : UI_BaseManager
     public void ResetVideosWatched()
     {
         m_iVideosWatched = 0;
+        CheckVideoButton();
     }
 
     #region Debug

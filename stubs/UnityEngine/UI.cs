@@ -61,7 +61,9 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text = "";
+        // Unity's Text keeps null as an empty string.
+        string m_sText = "";
+        public string text { get { return m_sText; } set { m_sText = value ?? ""; } }
     }
 
     public struct SpriteState
