@@ -74,7 +74,7 @@ public static partial class GameScene
             Clip("Hide", 0.3f, false, (0.3f, "SetInactive", 0)));
         UI_DailyRewardManager tDaily = Add<UI_DailyRewardManager>(tTitle.gameObject);
         UI_TutorialManager tTutorial = null;
-        AddButton(tTitle.transform, "Start", () => Switch(EScreenType.CoreGame), tUi.ResetStuff, tUi.StartGame);
+        AddButton(tTitle.transform, "Start", () => Switch(EScreenType.CoreGame), tUi.ResetStuff, tUi.ResetBestScore, tUi.StartGame);
         UI_CharacterStoreManager tStore = null;
         AddButton(tTitle.transform, "Store", () => Switch(EScreenType.CharacterStore), () => tStore.HidePlayers());
         AddButton(tTitle.transform, "Options", () => Switch(EScreenType.Options));
@@ -217,7 +217,7 @@ public static partial class GameScene
         UI_ActivateBaseScreen tGameOver = AddScreen(tCanvas, "GameOverScreen");
         tGameOver.m_tAnimator = AddAnimator(tGameOver.gameObject, Clip("Idle", 0.1f, false), Clip("Show", 0.25f, false), Clip("Hide", 0.25f, false));
         Transform tOver = tGameOver.transform;
-        AddButton(tOver, "Retry", () => tUi.ShowInterstitialAd(false), () => Switch(EScreenType.CoreGame), tUi.ResetStuff, tUi.StartGame);
+        AddButton(tOver, "Retry", () => tUi.ShowInterstitialAd(false), () => Switch(EScreenType.CoreGame), tUi.ResetStuff, tUi.ResetBestScore, tUi.StartGame);
         AddButton(tOver, "Home", () => tUi.ShowInterstitialAd(false), tUi.AskToRegisterStuff, () => RateManager.Instance.AskToRate(false), () => Switch(EScreenType.TapToStart));
         AddButton(tOver, "Share", tUi.ShareImageAndText);
         AddButton(tOver, "ShareText", tUi.ShareText);
@@ -332,12 +332,13 @@ public static partial class GameScene
         {
             t.m_tMissions = new List<UI_MissionManager.TMission>
             {
-                Mission(ESaveDataKeyMission.Jumps, "jumps this game", true, true, (5, 20)),
-                Mission(ESaveDataKeyMission.Trots, "trots this game", true, true, (10, 20)),
-                Mission(ESaveDataKeyMission.GameCoins, "coins this game", true, true, (3, 30)),
+                Mission(ESaveDataKeyMission.Jumps, "jumps", true, true, (5, 20)),
+                Mission(ESaveDataKeyMission.Trots, "trots", true, true, (10, 20)),
+                Mission(ESaveDataKeyMission.GameCoins, "coins collected", true, true, (3, 30)),
                 Mission(ESaveDataKeyMission.TotalObstacleJumps, "obstacles jumped", false, false, (5, 50), (20, 100)),
                 Mission(ESaveDataKeyMission.Shared, "share your score", false, false, (1, 50)),
                 Mission(ESaveDataKeyMission.Rated, "rate the game", false, false, (1, 50)),
+                Mission(ESaveDataKeyMission.TotalDeaths, "falls", false, false, (5, 30)),
             };
             t.m_tProgressObjects = new GameObject[0];
             t.m_tMissionProgress = tProgress;

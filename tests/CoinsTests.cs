@@ -44,7 +44,7 @@ public class CoinsTests : SceneTest
 
         Trots(1);
         GameOver();
-        Assert.Contains("text MissionProgressText: 1 / 3 coins this game", Host.Show());
+        Assert.Contains("text MissionProgressText: 1 / 3 coins collected", Host.Show());
         Host.Wait(1f);
         Assert.Contains("text Coins: 1", Host.Show());
         Host.Quit();
@@ -73,7 +73,7 @@ public class CoinsTests : SceneTest
         Host.Tap(true);
         GameOver();
         Assert.Equal(0, PlayerPrefs.GetInt("MissionJumps"));
-        Assert.Contains("text MissionCompleteText: 10 / 10 trots this game: done!", Host.Show());
+        Assert.Contains("text MissionCompleteText: 10 / 10 trots: done!", Host.Show());
 
         Click("CollectMission");
         Assert.Contains("Mission Reward {", Printed());

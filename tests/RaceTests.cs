@@ -53,6 +53,7 @@ public class RaceTests : SceneTest
         Assert.Contains("camera: x=3.00", sShown);
         Assert.True(File.Exists(Path.Combine(m_sData, "ScreenToShare.png")));
         Assert.Equal(6, PlayerPrefs.GetInt("BestScore"));
+        Assert.Equal(1, PlayerPrefs.GetInt("MissionTotalDeaths"));
 
         Click("Retry");
         Host.Wait(0.6f);
