@@ -216,6 +216,7 @@ public static partial class GameScene
         {
             t.m_tPlayerMaterials = new[] { Player.EMaterialState.Default, Player.EMaterialState.Opaque, Player.EMaterialState.Alpha, Player.EMaterialState.Water }
                 .Select(e => new Player.TPlayerMaterials { m_eMaterialState = e, m_tMaterial = new Material("Horse" + e) }).ToArray();
+            tHorse.GetComponent<SpriteRenderer>().sharedMaterial = tHorseShadow.GetComponent<SpriteRenderer>().sharedMaterial = t.m_tPlayerMaterials[0].m_tMaterial;
             t.m_tPlayerParticles = new[] { new Player.TPlayerParticle { m_tParticleSystemPrefab = tDust.GetComponent<ParticleSystem>(), m_tParent = tHorse.transform, m_ePosition = Player.EPivot.Bottom, m_iNumParticles = 5, m_iId = 1 } };
             t.m_tPlayerSounds = new[] { new Player.TPlayerSound { m_tAudioClip = i_tHoof, m_iId = 1 } };
             t.m_tPlayerTrail = new Player.TPlayerTrail { m_tTrailRendererPrefab = tTrail.GetComponent<TrailRenderer>(), m_tParent = tHorse.transform, m_ePosition = Player.EPivot.Left };

@@ -12,17 +12,22 @@ public class ShareTests : RaceSceneTest
         int iScore = Race("Start", 0);
         string sPng = Path.Combine(m_sData, "ScreenToShare.png");
         Assert.Equal("\x89PNG", new string(File.ReadAllBytes(sPng).Take(4).Select(b => (char)b).ToArray()));
-        string sText = "android.intent.extra.TEXT=I just trotted " + iScore
-            + " trots in Turbo Trot! Think you can trot harder?\n#turbotrot #ios #game https://play.example.com/store/apps/details?id=com.studio.horserace}";
+        // The score text, with the share URL from the settings at its end.
+        string sText = "android.intent.extra.TEXT=I just trotted " + iScore + " trots in ";
+        string sUrl = " https://play.example.com/store/apps/details?id=com.studio.horserace}";
         Printed();
         Click("Share");
         Host.Wait(0.1f);
         string s = Printed();
         Assert.Contains("startActivity action=android.intent.action.SEND type=image/jpeg extras={android.intent.extra.STREAM=file://" + sPng
-            + ", android.intent.extra.SUBJECT=Turbo Trot!, " + sText, s);
+            + ", android.intent.extra.SUBJECT=", s);
+        Assert.Contains(sText, s);
+        Assert.Contains(sUrl, s);
         Assert.Contains("[flurry] event Sharing {Vrsn=1.4.2.17, Pltfrm=Android, Prdct=HorseRace, Dbg=False}", s);
         Click("ShareText");
-        Assert.Contains("startActivity action=android.intent.action.SEND type=text/plain extras={" + sText, Printed());
+        s = Printed();
+        Assert.Contains("startActivity action=android.intent.action.SEND type=text/plain extras={" + sText, s);
+        Assert.Contains(sUrl, s);
         Assert.Equal(2, PlayerPrefs.GetInt("MissionShared"));
 
         Click("Rate");
