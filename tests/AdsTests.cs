@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -19,26 +17,13 @@ public class AdsTests : SceneTest
         Host.Wait(0.3f);
     }
 
-    /// <summary>
-    /// A first run downloads the shipped remote settings with the named switches off; the run
-    /// started after it reads them from the save from its first frame on.
-    /// </summary>
-    internal static void SettingsOff(string i_sData, params string[] i_sOff)
-    {
-        string s = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Settings", "Settings.xml"));
-        foreach (string sOff in i_sOff) s = s.Replace("<" + sOff + ">True", "<" + sOff + ">False");
-        Directory.CreateDirectory(i_sData);
-        File.WriteAllText(Path.Combine(i_sData, "Settings.xml"), s);
-        GameScene.Load(new GameScene.Options { DataFolder = i_sData, SettingsUrl = new Uri(Path.Combine(i_sData, "Settings.xml")).AbsoluteUri });
-        Host.Wait(1f);
-        Host.Quit();
-        Engine.Reset();
-    }
-
     [Fact]
     public void TheBannerShowsAfterItsDelaySizedByTheScreenGoesForAFullScreenAdAndIsRebuiltOnRotation()
     {
-        SettingsOff(m_sData, "FuseInterstitials", "GetMoreGamesInterstitials");
+        // A first run downloads the settings, so the next reads them from its first frame on.
+        LoadWithSettings(("FuseInterstitials", false), ("GetMoreGamesInterstitials", false));
+        Host.Quit();
+        Engine.Reset();
         Printed();
         Load(o => { o.Width = 1000; o.Height = 600; });
         Assert.Matches("(?s)created.*loaded.*hidden.*show interstitial.*banner space 0.*destroyed.*closed.*created.*hidden", Printed());
@@ -57,7 +42,9 @@ public class AdsTests : SceneTest
     [Fact]
     public void GetMoreGamesShowsAtLaunchThenOnTheThirdAndEveryOtherGameOverWhenTheOtherProvidersAreOff()
     {
-        SettingsOff(m_sData, "FuseInterstitials", "TapdaqInterstitials");
+        LoadWithSettings(("FuseInterstitials", false), ("TapdaqInterstitials", false));
+        Host.Quit();
+        Engine.Reset();
         Load();
         Assert.Contains("text MoreGame2Name: Hay Hopper", Host.Show());
         Assert.Contains("Blocker:", Host.Inspect("Blocker"));

@@ -38,7 +38,9 @@ public class ExtraChanceTests : SceneTest
     public void WithNoRewardAdToShowThePressChangesNothingAndTheChanceStays()
     {
         // The launch ad takes Fuse's preloaded ad, the only reward provider.
-        AdsTests.SettingsOff(m_sData, "TapdaqInterstitials", "GetMoreGamesInterstitials");
+        LoadWithSettings(("TapdaqInterstitials", false), ("GetMoreGamesInterstitials", false));
+        Host.Quit();
+        Engine.Reset();
         Load();
         AdsTests.Race("Start");
         string sShown = Host.Show();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,17 @@ public abstract class SceneTest : IDisposable
         i_tOptions?.Invoke(tOptions);
         GameScene.Load(tOptions);
         Host.Wait(1f);
+    }
+
+    /// <summary>Starts the app on the shipped remote settings with the given values, served from the data folder.</summary>
+    protected void LoadWithSettings(params (string, object)[] i_tValues)
+    {
+        string sXml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Settings", "Settings.xml"));
+        foreach ((string sName, object tValue) in i_tValues) sXml = Regex.Replace(sXml, "<" + sName + ">[^<]*<", "<" + sName + ">" + tValue + "<");
+        Directory.CreateDirectory(m_sData);
+        string sFile = Path.Combine(m_sData, "Settings.xml");
+        File.WriteAllText(sFile, sXml);
+        Load(o => o.SettingsUrl = new Uri(sFile).AbsoluteUri);
     }
 
     /// <summary>What was printed since the last call.</summary>

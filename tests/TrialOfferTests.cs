@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -7,19 +6,6 @@ using Xunit;
 
 public class TrialOfferTests : SceneTest
 {
-    /// <summary>Starts the app on its own remote settings: the trial roll, first offer and last chance.</summary>
-    void LoadWith(int i_iProbability, int i_iFirstOffer, int i_iLastChance)
-    {
-        string sXml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Settings", "Settings.xml"))
-            .Replace("<TrialOfferTrialProbability>30<", "<TrialOfferTrialProbability>" + i_iProbability + "<")
-            .Replace("<TrialOfferFirstOffer>2<", "<TrialOfferFirstOffer>" + i_iFirstOffer + "<")
-            .Replace("<TrialOfferLastChance>4<", "<TrialOfferLastChance>" + i_iLastChance + "<");
-        Directory.CreateDirectory(m_sData);
-        string sFile = Path.Combine(m_sData, "Settings.xml");
-        File.WriteAllText(sFile, sXml);
-        Load(o => o.SettingsUrl = new Uri(sFile).AbsoluteUri);
-    }
-
     /// <summary>Starts a race with the button and trots until the horse fails and the game is over.</summary>
     static string Race(string i_sButton)
     {
@@ -40,7 +26,7 @@ public class TrialOfferTests : SceneTest
     [Fact]
     public void AFailedRaceOffersATestDriveThenTheTrialHorseIsOfferedForCash()
     {
-        LoadWith(100, 1, 3);
+        LoadWithSettings(("TrialOfferTrialProbability", 100), ("TrialOfferFirstOffer", 1), ("TrialOfferLastChance", 3));
         string sShown = Race("Start");
         Assert.Contains("TestDriveScreen", sShown);
         GameScene.THorse[] tTried = { Picture(sShown, "TestDrive1"), Picture(sShown, "TestDrive2"), Picture(sShown, "TestDrive3") };
@@ -86,7 +72,7 @@ public class TrialOfferTests : SceneTest
     [Fact]
     public void TheTrialRollDecidesAndAPaidOfferUnlocksTheHorseWithItsBonus()
     {
-        LoadWith(0, 1, 1);
+        LoadWithSettings(("TrialOfferTrialProbability", 0), ("TrialOfferFirstOffer", 1), ("TrialOfferLastChance", 1));
         Assert.DoesNotContain("TestDrive", Race("Start"));
         Click("Home");
         PlayerPrefs.SetInt("TrialOfferTrialProbability", 100);

@@ -1,21 +1,9 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests : SceneTest
 {
-    void LoadWith(int i_iGamesToShow, bool i_bAlways)
-    {
-        string sXml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Settings", "Settings.xml"))
-            .Replace("<TutorialGamesToShow>2<", "<TutorialGamesToShow>" + i_iGamesToShow + "<")
-            .Replace("<TutorialAlways>False<", "<TutorialAlways>" + i_bAlways + "<");
-        Directory.CreateDirectory(m_sData);
-        string sFile = Path.Combine(m_sData, "Settings.xml");
-        File.WriteAllText(sFile, sXml);
-        Load(o => o.SettingsUrl = new Uri(sFile).AbsoluteUri);
-    }
-
     [Fact]
     public void TheTutorialHoldsTheCameraUntilTheFirstCleanMoveWhichStartsTheVoicesAndNeverShowsAfterAnExtraChance()
     {
@@ -43,7 +31,7 @@ public class TutorialTests : SceneTest
     [Fact]
     public void TheTutorialShowsForTheGamesToShowOrAlways()
     {
-        LoadWith(0, false);
+        LoadWithSettings(("TutorialGamesToShow", 0), ("TutorialAlways", false));
         Click("Start");
         Host.Wait(1f);
         Assert.DoesNotContain("Tutorial", Host.Show());
@@ -51,7 +39,7 @@ public class TutorialTests : SceneTest
 
         Engine.Reset();
         Directory.Delete(m_sData, true);
-        LoadWith(0, true);
+        LoadWithSettings(("TutorialGamesToShow", 0), ("TutorialAlways", true));
         Click("Start");
         Host.Wait(1f);
         Assert.Contains("text TutorialJump: Tap right to jump", Host.Show());
