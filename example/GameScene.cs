@@ -84,7 +84,7 @@ public static partial class GameScene
         Add<InputModule>(null, "EventSystem");
         SaveData tSaveData = Add<SaveData>(null, "SaveData", SetSaveData);
         Add<DontDestroyOnLoad>(tSaveData.gameObject);
-        Add<Settings>(null, "Settings", t => SetSettings(t, i_sSettingsUrl));
+        Add<Settings>(null, "Settings", t => SetSettings(t, i_sSettingsUrl, i_tOptions.SettingsUrl == null));
         Add<VersionNumber>(null, "Version", t => t.m_sVersionNumber = "1.4.2.17");
         Add<AnalyticsManager>(null, "Analytics", t =>
         {
@@ -116,9 +116,9 @@ public static partial class GameScene
 
         List<UI_HorseProperties> tCards = Horses.Select(BuildCard).ToList();
         List<GameObject> tPlayers = Horses.Select(h => BuildPlayer(h, Sound("fol_hoof", 0.2f))).ToList();
-        BuildNetwork(i_tOptions, tGameController, tPlayers);
+        NetworkManagerController tManager = BuildNetwork(i_tOptions, tGameController, tPlayers);
         BuildCamera();
-        BuildLevel();
+        BuildLevel(tManager);
         BuildUi(i_tOptions, tStore, tCards);
     }
 
@@ -152,13 +152,16 @@ public static partial class GameScene
             .Select(k => new SaveData.TSaveDataInfoMission { m_eKey = k, m_sKey = "Mission" + k }).ToArray();
     }
 
-    /// <summary>The inspector defaults; the shipped Settings.xml holds every one of these names.</summary>
-    static void SetSettings(Settings t, string i_sUrl)
+    /// <summary>
+    /// The inspector defaults; the shipped Settings.xml holds every one of these names. A development
+    /// build loads the shipped file unless another settings URL is given.
+    /// </summary>
+    static void SetSettings(Settings t, string i_sUrl, bool i_bDebug)
     {
         t.m_sUrlDownloadString = i_sUrl;
         t.m_fRetryTime = 3600f;
         t.m_fTimeout = 10f;
-        t.m_bDebug = true;
+        t.m_bDebug = i_bDebug;
         t.m_tBoolSettingsInfo = new List<Settings.TBoolSetting>
         {
             Bool(EBoolSetting.DailyRewardResetIfMoreThanADay, false), Bool(EBoolSetting.DailyRewardRewardFirstDay, true),

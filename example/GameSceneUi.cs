@@ -184,7 +184,6 @@ public static partial class GameScene
         tStore.m_tCoinButton = AddButton(tStoreRoot, "StoreCoins", tStore.BuyCharacterForCoins).gameObject;
         tStore.m_tCashButton = AddButton(tStoreRoot, "StoreCash", tStore.BuyCharacterForCash).gameObject;
         AddButton(tStoreRoot, "StoreBack", tStore.ShowPlayers, () => Switch(EScreenType.TapToStart));
-        DebugOnly(AddButton(tStoreRoot, "StoreDebugBuy", tStore.DebugBuy));
         i_tStore.m_tStoreEvent.AddListener(tStore.StoreEventCallback);
         tUi.m_tCharacterStoreManager = tStore;
 
@@ -288,7 +287,7 @@ public static partial class GameScene
         Group(tGroups, EScreenType.TapToStart, tTitle, tScore, tCoins);
         Group(tGroups, EScreenType.CharacterStore, tStoreScreen, tCoins);
         Group(tGroups, EScreenType.Options, tOptionsScreen);
-        Group(tGroups, EScreenType.CoreGame, tGame, tScore);
+        Group(tGroups, EScreenType.CoreGame, tGame, tScore, tCoins);
         Group(tGroups, EScreenType.GameOver, tGameOver, tScore, tCoins, tExtraChance);
         Group(tGroups, EScreenType.GameOver_ExtraChance, tExtraChance);
         Group(tGroups, EScreenType.GameOver_TestDrive, tGameOver, tScore, tCoins, tExtraChance, tTestDrive);

@@ -12,7 +12,7 @@ public static partial class GameScene
 {
     static NetworkUIManager ms_tNetworkUi;
 
-    static void BuildNetwork(Options i_tOptions, GameController i_tGameController, List<GameObject> i_tPlayers)
+    static NetworkManagerController BuildNetwork(Options i_tOptions, GameController i_tGameController, List<GameObject> i_tPlayers)
     {
         GameObject tNetwork = Root("Network");
         Add<LocalPlayerController>(tNetwork);
@@ -29,6 +29,7 @@ public static partial class GameScene
         GameObject tGame = Root("NetworkGame");
         Add<NetworkIdentity>(tGame);
         Add<NetworkGameController>(tGame);
+        return tManager;
     }
 
     static void BuildLobby(Transform i_tCanvas)
@@ -98,7 +99,8 @@ public static partial class GameScene
         return tPiece;
     }
 
-    static void BuildLevel()
+    /// <summary>The level and its section prefabs; those with a NetworkIdentity go in the manager's spawn list, as set in the inspector.</summary>
+    static void BuildLevel(NetworkManagerController i_tManager)
     {
         Transform tGround = Piece("Ground", false);
         Part(tGround, "Turf", 0.5f, -0.5f);
@@ -166,6 +168,7 @@ public static partial class GameScene
                 Section(ESectionType.Stand, tStand, 4f, 1f), Section(ESectionType.Sky, tSky, 8f, 1f),
                 Section(ESectionType.Background, tHills, 8f, 1f), Section(ESectionType.Foreground, tRail, 4f, 1f),
             };
+            i_tManager.spawnPrefabs.AddRange(t.m_tSections.Select(s => s.m_tPrefab).Where(o => o.GetComponent<NetworkIdentity>() != null));
         });
     }
 

@@ -31,7 +31,7 @@ public class CoinsTests : SceneTest
     }
 
     [Fact]
-    public void AnIdleHorseTakesAShownCoinWhichCountsUpOnTheCounterAndStaysSaved()
+    public void AnIdleHorseTakesAShownCoinWhichCountsUpOnTheCounterInTheRaceAndStaysSaved()
     {
         Race("GameCoins-3-30-0-0", 0, true);
         CoinPiece tCoin = Object.FindObjectsOfType<CoinPiece>().Single(c => c.transform.position.x == 6f);
@@ -43,10 +43,11 @@ public class CoinsTests : SceneTest
         Assert.Equal(1, PlayerPrefs.GetInt("MissionGameCoins"));
 
         Trots(1);
+        string sShown = Host.Show();
+        Assert.Contains("screens: ScoreScreen, CoinScreen, GameScreen", sShown);
+        Assert.Contains("text Coins: 1", sShown);
         GameOver();
         Assert.Contains("text MissionProgressText: 1 / 3 coins collected", Host.Show());
-        Host.Wait(1f);
-        Assert.Contains("text Coins: 1", Host.Show());
         Host.Quit();
         Engine.Reset();
         Load();

@@ -54,7 +54,10 @@ public class NetworkTests : SceneTest
         Assert.Contains("[network] broadcasting stopped", Printed());
         Assert.Contains("buttons: SinglePlayer, Broadcast, Listen", Host.Show());
 
-        // Listening hears nothing until a host is heard; it is joined, and unreachable here.
+        // Listening hears nothing until a host is heard; it is joined, and unreachable here. A joining
+        // client could make the horses and every networked section the host spawns.
+        Assert.Equal("Water, Bush, CoinSection, Stand, Sky, HorseClassic, HorseCandy, HorseSnowy, HorseToys, HorseChess",
+            string.Join(", ", NetworkManagerController.Instance.spawnPrefabs.Select(p => p.name)));
         Click("Listen");
         Host.Wait(1f);
         Assert.Contains("text Status: Status: Listening", Host.Show());

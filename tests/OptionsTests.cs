@@ -67,7 +67,7 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void RestoreLogsThatAndroidCannotAndDebugCoinsPayOnlyInADevelopmentBuild()
+    public void RestoreLogsThatAndroidCannotAndDebugCoinsPayOnlyInADevelopmentBuildWhichBuysNoHorse()
     {
         Load();
         Click("Options");
@@ -79,5 +79,11 @@ public class OptionsTests : SceneTest
         Click("Options");
         Click("DebugCoins");
         Assert.Equal(1000, PlayerPrefs.GetInt("Coins"));
+        Click("OptionsBack");
+        Click("Store");
+        Host.Wait(1f);
+        string sShown = Host.Show();
+        Assert.Contains("StorePlay", sShown);
+        Assert.DoesNotContain("StoreDebugBuy", sShown);
     }
 }

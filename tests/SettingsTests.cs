@@ -23,7 +23,7 @@ public class SettingsTests : RaceSceneTest
         tFree.Stop();
         m_tServer.Prefixes.Add(m_sUrl);
         m_tServer.Start();
-        m_sUrl += "Settings.xml";
+        m_sUrl += "Remote.xml";
         try
         {
             while (true)
@@ -51,7 +51,7 @@ public class SettingsTests : RaceSceneTest
     static int Skips() { return Settings.Instance.GetSetting(EIntSetting.RateTimesToSkip); }
 
     [Fact]
-    public void SettingsAreDownloadedOnceAnHourKeptOnAnErrorOrTimeoutAndReadFromTheShippedFileInADebugBuild()
+    public void SettingsAreDownloadedOnceAnHourKeptOnAnErrorOrTimeoutAndInADebugBuildGivenTheirUrl()
     {
         Serve();
         string sShipped = m_sXml;
@@ -81,8 +81,8 @@ public class SettingsTests : RaceSceneTest
         Assert.Equal(2, Skips());
         m_sXml = sShipped.Replace(">2</RateTimesToSkip>", ">5</RateTimesToSkip>");
         Restart(true, true);
-        Assert.Equal(4, m_iRequests);
-        Assert.Equal(2, Skips());
+        Assert.Equal(5, m_iRequests);
+        Assert.Equal(5, Skips());
         m_tServer.Close();
     }
 
