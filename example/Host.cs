@@ -149,7 +149,7 @@ public static class Host
         List<string> tLines = new List<string>();
         foreach (Transform t in AllActive<Transform>().Where(t => t.name == i_sName))
         {
-            string s = string.Format("{0}: x={1:0.00} y={2:0.00} rotation={3:0.#} sibling={4}", t.name, t.position.x, t.position.y, t.eulerAngles.z, t.GetSiblingIndex());
+            string s = string.Format("{0}: x={1:0.00} y={2:0.00} rotation={3:0.#} scale={4:0.00} sibling={5}", t.name, t.position.x, t.position.y, t.eulerAngles.z, t.lossyScale.x, t.GetSiblingIndex());
             if (t.GetComponent<Camera>() is Camera c) s += string.Format(" size={0:0.00}", c.orthographicSize);
             if (t.GetComponent<Renderer>() is Renderer r && r.sharedMaterial != null) s += " material=" + r.sharedMaterial.name;
             if (t.GetComponent<Animator>() is Animator a) s += string.Format(" speed={0:0.00} time={1:0.00}", a.speed, a.GetCurrentAnimatorStateInfo(0).normalizedTime);

@@ -99,16 +99,17 @@ public class CoinObject : NetworkBehaviour
 			return;
 		}
 		// Every piece gets an explicit show or hide each roll, so a piece shown by an earlier roll
-		// is hidden again when its roll fails.
-		foreach (CoinPiece tCoin in m_tCoinPieces)
+		// is hidden again when its roll fails. The array position is sent, the index each client
+		// gives the piece in OnStartClient, as a dedicated server never runs OnStartClient.
+		for (int i = 0; i < m_tCoinPieces.Length; i++)
 		{
-			if (tCoin.CalculateSpawn(m_fTimer))
+			if (m_tCoinPieces[i].CalculateSpawn(m_fTimer))
 			{
-				RpcAndDoShow(tCoin.CoinIndex);
+				RpcAndDoShow(i);
 			}
 			else
 			{
-				RpcAndDoHide(tCoin.CoinIndex);
+				RpcAndDoHide(i);
 			}
 		}
 	}

@@ -239,7 +239,7 @@ public class Player : NetworkBehaviour {
 
 				// Get Sprite Bounds
 				if(_tBoxCollider == null) {
-					Vector3 _vParentLocalPos = i_tTransform.position;
+					Vector3 _vParentLocalPos = i_tParent.position;
 
 					Bounds _tBounds = _tSpriteRenderer.bounds;
 					_vParentOffset = new Vector2(_tBounds.center.x, _tBounds.center.y);
@@ -963,8 +963,8 @@ public class Player : NetworkBehaviour {
 		}
 
 		// Once m_fFailTimer seconds have passed in Fail, death counters increment, a share
-		// screenshot is taken, and the kill request is sent. These run every frame until the
-		// player is no longer alive or playing.
+		// screenshot is taken, and the kill request is sent. These run once: the timer is then
+		// held below zero until the next fail or ReInit resets it, while the kill is on its way.
 		if(m_fAnimTimer > m_fFailTimer) {
 			UI_Controller.Instance.IncrementMission(ESaveDataKeyMission.TotalDeaths, 1);
 			UI_Controller.Instance.IncrementMission(ESaveDataKeyMission.Deaths, 1);
@@ -972,6 +972,7 @@ public class Player : NetworkBehaviour {
 			UI_Controller.Instance.TakeShareScreenshot();
 
 			MyPlayer.CmdOrDoKill();
+			m_fAnimTimer = float.NegativeInfinity;
 		} else {
 			m_fAnimTimer += Time.deltaTime; 
 		}

@@ -418,7 +418,7 @@ public class SaveData : MonoBehaviour
             string sKey = m_tSaveDataString[i_eKey].m_sKey;
             return PlayerPrefs.GetString(sKey);
         }
-        return null;
+        return i_sDefault;
     }
 
     /// <summary>

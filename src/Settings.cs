@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 using UnityEngine;
@@ -201,19 +202,22 @@ public class Settings : MonoBehaviour {
   #region Download
   bool CheckIfUpdate() {
     string sTime = SaveData.Instance.GetString(ESaveDataKeyString.XmlDownloaderTime, string.Empty);
+    System.DateTime tTime;
 
-    // A first run stores a time m_fRetryTime seconds in the past, so the check below passes and a
-    // download happens right away.
-    if (string.IsNullOrEmpty(sTime) == true) {
+    // A first run, or a time that can't be read (one written under another culture), stores a
+    // time m_fRetryTime seconds in the past, so the check below passes and a download happens
+    // right away.
+    if (System.DateTime.TryParse(sTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out tTime) == false) {
       DateTime sTime2 = System.DateTime.Now;
       sTime2 = sTime2.AddSeconds(-1f * m_fRetryTime);
-      sTime = sTime2.ToString();
+      sTime = sTime2.ToString(CultureInfo.InvariantCulture);
       SetTime(sTime);
     }
 
     if (string.IsNullOrEmpty(sTime) == false) {
-      // Parses with the current culture, the same culture that wrote the value with ToString.
-      System.DateTime tTime = System.DateTime.Parse(sTime);
+      // Written and read in the invariant culture, so a change of region or language reads the
+      // same time.
+      tTime = System.DateTime.Parse(sTime, CultureInfo.InvariantCulture);
       double fSeconds = System.DateTime.Now.Subtract(tTime).TotalSeconds;
 
       if (fSeconds >= m_fRetryTime) {
@@ -246,9 +250,12 @@ public class Settings : MonoBehaviour {
       yield return null;
     }
 
-    ProcessDownload(tWww);
-
-    tWww.Dispose();
+    try {
+      ProcessDownload(tWww);
+    }
+    finally {
+      tWww.Dispose();
+    }
   }
 
   void ProcessDownload(WWW i_tWww) {
@@ -263,7 +270,7 @@ public class Settings : MonoBehaviour {
     }
 
     // Update time
-    SetTime(System.DateTime.Now.ToString());
+    SetTime(System.DateTime.Now.ToString(CultureInfo.InvariantCulture));
 
     ParseDownload(i_tWww.text);
   }
@@ -271,7 +278,13 @@ public class Settings : MonoBehaviour {
   void ParseDownload(string i_sText) {
     if (string.IsNullOrEmpty(i_sText) == false) {
       XmlDocument tXmlDocument = new XmlDocument();
-      tXmlDocument.LoadXml(i_sText);
+      try {
+        tXmlDocument.LoadXml(i_sText);
+      }
+      catch (XmlException tException) {
+        Debug.LogError(string.Format("Xml downloader returned malformed xml: {0}", tException.Message));
+        return;
+      }
       ParseDownload(tXmlDocument);
       tXmlDocument = null;
     }
@@ -343,9 +356,8 @@ public class Settings : MonoBehaviour {
   void ParseFloat(string i_sKey, string i_sValue) {
     float fValue = 0f;
 
-    // Uses the current culture, so a decimal comma or point in the XML may fail on some locales
-    // and then delete the key.
-    if (float.TryParse(i_sValue, out fValue) == true) {
+    // The XML writes a decimal point whatever the device's culture.
+    if (float.TryParse(i_sValue, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue) == true) {
       PlayerPrefs.SetFloat(i_sKey, fValue);
     }
     else {

@@ -88,7 +88,7 @@ public class ShareManager : MonoBehaviour {
     tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_STREAM"), tUri);
     tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_SUBJECT"), "Turbo Trot!");
     tIntentObject.Call<AndroidJavaObject>("putExtra", tIntentClass.GetStatic<string>("EXTRA_TEXT"), i_sShareMessage);
-    tIntentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+    tIntentObject.Call<AndroidJavaObject>("setType", "image/png");
     AndroidJavaClass tUnity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
     AndroidJavaObject tCurrentActivity = tUnity.GetStatic<AndroidJavaObject>("currentActivity");
     tCurrentActivity.Call("startActivity", tIntentObject);

@@ -141,10 +141,9 @@ public class UI_CharacterStoreManager : UI_BaseManager
                 tRectTransform.SetParent(m_tContentPanel, true);
                 tRectTransform.localPosition = Vector3.zero;
 
-                // The starting and modified scales are captured only from the card that matches
-                // the saved name. If nothing matches, both stay zero and every card is drawn at
-                // zero scale.
-                if (string.Compare(tHorseProperties.m_sPrefabName, sCharacterPrefab) == 0)
+                // The starting and modified scales are captured from the card that matches the
+                // saved name, or from the first card when none matches, which is then shown first.
+                if (i == 0 || string.Compare(tHorseProperties.m_sPrefabName, sCharacterPrefab) == 0)
                 {
                     m_vStartingScale = new Vector3(tRectTransform.localScale.x, tRectTransform.localScale.y, 1.0f);
                     m_vModifiedScale.x = m_vStartingScale.x * m_fScaleModifier;

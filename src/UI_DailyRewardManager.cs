@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -83,10 +84,10 @@ public class UI_DailyRewardManager : UI_BaseManager
                 string day = SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay, string.Empty);
                 if (!string.IsNullOrEmpty(day))
                 {
-                    // The saved day is written with DateTime.ToString() and read back with
-                    // DateTime.Parse, so both rely on the same current culture; a culture change
-                    // between save and load can throw or misread the date.
-                    DateTime savedTime = DateTime.Parse(day);
+                    // The saved day is written and read in the invariant culture, so a change of
+                    // region or language reads the same date; ShouldDisplay has already replaced
+                    // one it could not read.
+                    DateTime savedTime = DateTime.Parse(day, CultureInfo.InvariantCulture);
 
                     float rewardTime = GetDailyRewardTime();
 
@@ -208,7 +209,7 @@ public class UI_DailyRewardManager : UI_BaseManager
             if (m_fTimer > m_fCollectTime)
             {
                 // Resets the wait from the moment of collection, not from when the spin happened.
-                string day = DateTime.UtcNow.ToString();
+                string day = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
                 SetDay(day);
                 SetState(EDailyRewardState.Hidden);
             }
@@ -249,7 +250,8 @@ public class UI_DailyRewardManager : UI_BaseManager
 
         foreach (UI_HorseProperties hp in m_tAllHorseProperties)
         {
-            if (hp.m_fGatchaProbability >= initial)
+            // The last one also takes a roll that float rounding leaves just above its weight.
+            if (hp.m_fGatchaProbability >= initial || hp == m_tAllHorseProperties[m_tAllHorseProperties.Count - 1])
             {
                 m_tSelectedHorseProperties = hp;
                 if (!SaveData.Instance.IsUnlocked(hp.m_sPrefabName))
@@ -343,7 +345,9 @@ public class UI_DailyRewardManager : UI_BaseManager
     private bool ShouldDisplay()
     {
         string day = SaveData.Instance.GetString(ESaveDataKeyString.DailyRewardDay, string.Empty);
-        if (string.IsNullOrEmpty(day))
+        DateTime readTime;
+        // A day that can't be read (one written under another culture) counts as none.
+        if (DateTime.TryParse(day, CultureInfo.InvariantCulture, DateTimeStyles.None, out readTime) == false)
         {
             DateTime currentTime = DateTime.UtcNow;
 
@@ -354,14 +358,14 @@ public class UI_DailyRewardManager : UI_BaseManager
                 currentTime = currentTime.AddSeconds(-rewardTime);
             }
 
-            day = currentTime.ToString();
+            day = currentTime.ToString(CultureInfo.InvariantCulture);
             SetDay(day);
         }
 
         bool display = false;
         if (!string.IsNullOrEmpty(day))
         {
-            DateTime savedTime = DateTime.Parse(day);
+            DateTime savedTime = DateTime.Parse(day, CultureInfo.InvariantCulture);
             DateTime currentTime = DateTime.UtcNow;
             TimeSpan diff = currentTime.Subtract(savedTime);
 
@@ -375,7 +379,7 @@ public class UI_DailyRewardManager : UI_BaseManager
 
             if (reset && diff.TotalSeconds > maxTimeSinceLastCheck)
             {
-                SetDay(currentTime.ToString());
+                SetDay(currentTime.ToString(CultureInfo.InvariantCulture));
             }
             else
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -84,6 +85,30 @@ public class SettingsTests : RaceSceneTest
         Assert.Equal(5, m_iRequests);
         Assert.Equal(5, Skips());
         m_tServer.Close();
+    }
+
+    [Fact]
+    public void AfterTheDeviceChangesRegionTheSavedTimesAndTheServedDecimalsReadTheSame()
+    {
+        Serve();
+        m_sXml = m_sXml.Replace(">1</FuseProbability>", ">0.5</FuseProbability>");
+        Load(o => o.SettingsUrl = m_sUrl);
+        PlayerPrefs.SetString("XmlDownloaderTime", "01/31/2026 12:00:00");
+        PlayerPrefs.SetString("DailyRewardDay", "01/31/2026 12:00:00");
+        CultureInfo tCulture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Restart();
+            Assert.Equal(2, m_iRequests);
+            Assert.Equal(0.5f, Settings.Instance.GetSetting(EFloatSetting.FuseProbability));
+            Assert.NotNull(Host.FindButton("DailyReward"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = tCulture;
+            m_tServer.Close();
+        }
     }
 
     [Fact]

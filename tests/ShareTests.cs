@@ -19,7 +19,7 @@ public class ShareTests : RaceSceneTest
         Click("Share");
         Host.Wait(0.1f);
         string s = Printed();
-        Assert.Contains("startActivity action=android.intent.action.SEND type=image/jpeg extras={android.intent.extra.STREAM=file://" + sPng
+        Assert.Contains("startActivity action=android.intent.action.SEND type=image/png extras={android.intent.extra.STREAM=file://" + sPng
             + ", android.intent.extra.SUBJECT=", s);
         Assert.Contains(sText, s);
         Assert.Contains(sUrl, s);

@@ -50,6 +50,20 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
+    public void ASavedHorseThatNoCardSellsOpensTheStoreOnTheFirstCardWithEveryCardAtItsScale()
+    {
+        Load();
+        PlayerPrefs.SetString("Player", "HorseGone");
+        Host.Quit();
+        Engine.Reset();
+        Load();
+        Click("Store");
+        Host.Wait(1f);
+        Assert.Contains("scale=1.00", Host.Inspect("CardClassic(Clone)"));
+        Assert.Contains("scale=0.70", Host.Inspect("CardCandy(Clone)"));
+    }
+
+    [Fact]
     public void StorePricesReachTheCardsDragsSnapAndUnpaidOrTooFewCoinsUnlockNothing()
     {
         GameScene.Load(new GameScene.Options { DataFolder = m_sData });
